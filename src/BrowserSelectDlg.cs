@@ -351,10 +351,10 @@ namespace MiriTec.Data {
 
         #region  Protected Methods
         private void UpdateNumSelected(int numsel) {
-            // Zero selected shows "N Records" through UpdateNumRecords, which also disables Get
-            // All when the count is zero.
+            // Zero selected shows the "N Records" count of the rows filtered in, through
+            // UpdateNumRecords, which also disables Get All when that count is zero.
             if( numsel == 0) {
-                UpdateNumRecords(numsel);
+                UpdateNumRecords(ultraGrid1.Rows.FilteredInRowCount);
             }
             else {
                 lblNumSelected.Text = string.Format("{0} Selected", numsel.ToString());

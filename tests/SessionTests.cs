@@ -1,0 +1,62 @@
+using System.Data;
+using System.Linq;
+using Sherpa.SherpaBSTier;
+using Topos.ToposExceptions;
+using Xunit;
+
+namespace MiriTec.Data.Tests
+{
+	public class SessionTests
+	{
+		static object[] Column(DataTable table, string column)
+		{
+			return table.Rows.Cast<DataRow>().Select(row => row[column]).ToArray();
+		}
+
+		[Fact]
+		public void BrowserDataCountsLinesAcrossFiles()
+		{
+			DataTable samples = TestFiles.Tier(TestFiles.Two()).GetBrowserData().Tables["Samples"];
+			Assert.Equal(new object[] { "Blank", "Std 1", "Std 2", "River A", "River B", "QC" }, Column(samples, "SampleID"));
+			Assert.Equal(new object[] { 1, 2, 3, 4, 5, 6 }, Column(samples, "LinePos"));
+			Assert.Equal(new System.DateTime(2026, 11, 2, 10, 0, 0), samples.Rows[0]["TimeStamp"]);
+		}
+
+		[Fact]
+		public void UnknownHeaderCaptionIsRefused()
+		{
+			string file = TestFiles.Write("operator.csv", TestFiles.Header.Replace("\"Conc. Units\"", "\"Operator\""),
+				TestFiles.Row("Blank", "Blank", 0.5));
+			Assert.Throws<BSTierException>(() => TestFiles.Tier(file).GetBrowserData());
+		}
+
+		[Fact]
+		public void SessionDataHoldsOnlyTheChosenLinesWithTheirRepeats()
+		{
+			BSTier bsTier = TestFiles.Tier(TestFiles.Two());
+			FileParams fileParams = (FileParams)bsTier.SetupParams;
+			fileParams.SampleIDs.Add(2);
+			fileParams.SampleIDs.Add(5);
+
+			DataSet dataSet = bsTier.Acquire(AcquisitionType.Session);
+			DataTable samples = dataSet.Tables["Samples"];
+			Assert.Equal(new object[] { "Std 1", "River B" }, Column(samples, "SampleID"));
+			DataRow[] repeats = samples.Rows[1].GetChildRows("Repeats");
+			Assert.Equal(new object[] { 1, 2, 3 }, repeats.Select(r => r["RepeatNum"]).ToArray());
+			Assert.Equal(new object[] { 1199.0, 1200.0, 1201.0 }, repeats.Select(r => r["Intensity"]).ToArray());
+
+			// Detail adds to the data set already held.
+			Assert.Same(dataSet, bsTier.Acquire(AcquisitionType.Detail));
+			Assert.Equal(new object[] { "Std 1", "River B", "Std 1", "River B" }, Column(samples, "SampleID"));
+			Assert.Equal(3, samples.Rows[3].GetChildRows("Repeats").Length);
+			bsTier.Acquire(AcquisitionType.Requery);
+			Assert.Throws<BSTierException>(() => bsTier.GetBrowserData());
+		}
+
+		[Fact]
+		public void DetailNeedsAHeldDataSet()
+		{
+			Assert.Throws<BSTierException>(() => TestFiles.Tier(TestFiles.Two()).Acquire(AcquisitionType.Detail));
+		}
+	}
+}
