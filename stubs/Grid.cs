@@ -99,7 +99,7 @@ namespace Infragistics.Win.UltraWinGrid
 				mSelecting = true;
 				mView.Rows.Clear();
 				mView.Columns.Clear();
-				ArrayList columns = new ArrayList();
+				ColumnsCollection columns = new ColumnsCollection();
 				if (mTable != null)
 				{
 					foreach (DataColumn col in mTable.Columns)
@@ -115,7 +115,7 @@ namespace Infragistics.Win.UltraWinGrid
 				}
 				mView.ClearSelection();
 				mSelecting = false;
-				DisplayLayout.Bands[0].Columns = new ColumnsCollection(columns);
+				DisplayLayout.Bands[0].Columns = columns;
 				Rows.ColumnFilters = new ColumnFiltersCollection(this);
 				if (InitializeLayout != null)
 					InitializeLayout(this, new InitializeLayoutEventArgs());
@@ -126,15 +126,6 @@ namespace Infragistics.Win.UltraWinGrid
 		{
 			mCaption.Text = Text;
 			base.OnTextChanged(e);
-		}
-
-		protected override void OnVisibleChanged(EventArgs e)
-		{
-			base.OnVisibleChanged(e);
-			// The view makes its first row current when it is first shown; nothing is selected yet.
-			mSelecting = true;
-			mView.ClearSelection();
-			mSelecting = false;
 		}
 
 		public void BeginInit() { }
@@ -159,6 +150,7 @@ namespace Infragistics.Win.UltraWinGrid
 		{
 			for (int i = 0; i < Rows.Count; i++)
 				mView.Rows[i].DefaultCellStyle.ForeColor = Rows[i].IsFilteredOut ? Color.Gray : Color.Empty;
+			mView.Invalidate();
 		}
 
 		internal void OnRowFilterChanged(ColumnFilter filter)
@@ -243,42 +235,17 @@ namespace Infragistics.Win.UltraWinGrid
 	{
 		internal UltraGridBand()
 		{
-			Columns = new ColumnsCollection(new ArrayList());
+			Columns = new ColumnsCollection();
 		}
 
 		public ColumnsCollection Columns { get; internal set; }
 	}
 
-	public class ColumnsCollection
+	public class ColumnsCollection : List<UltraGridColumn>
 	{
-		readonly ArrayList mColumns;
-
-		internal ColumnsCollection(ArrayList columns)
-		{
-			mColumns = columns;
-		}
-
-		public int Count
-		{
-			get { return mColumns.Count; }
-		}
-
-		public UltraGridColumn this[int index]
-		{
-			get { return (UltraGridColumn)mColumns[index]; }
-		}
-
 		public UltraGridColumn this[string key]
 		{
-			get
-			{
-				foreach (UltraGridColumn col in mColumns)
-				{
-					if (col.Key == key)
-						return col;
-				}
-				throw new ArgumentException("No column with the key " + key);
-			}
+			get { return Find(col => col.Key == key) ?? throw new ArgumentException("No column with the key " + key); }
 		}
 	}
 

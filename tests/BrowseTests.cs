@@ -94,6 +94,25 @@ namespace MiriTec.Data.Tests
 		}
 
 		[Fact]
+		public void UnreadableFileShowsItsErrorAndCancels()
+		{
+			BSTier bsTier = TestFiles.Tier(TestFiles.WithUnknownCaption());
+			BrowserSelectDlg dlg = new BrowserSelectDlg(bsTier, bsTier.SetupParams);
+			Form shown = null;
+			Timer timer = new Timer { Interval = 300 };
+			timer.Tick += delegate
+			{
+				timer.Stop();
+				shown = Application.OpenForms.Cast<Form>().Last();
+				shown.Close();
+			};
+			timer.Start();
+			dlg.Execute();
+			Assert.IsNotType<BrowserSelectDlg>(shown);
+			Assert.False(dlg.GetStatus());
+		}
+
+		[Fact]
 		public void GridFiltersLimitGetAllUntilCleared()
 		{
 			BSTier bsTier = TestFiles.Tier(TestFiles.Two());

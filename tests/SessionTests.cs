@@ -25,9 +25,7 @@ namespace MiriTec.Data.Tests
 		[Fact]
 		public void UnknownHeaderCaptionIsRefused()
 		{
-			string file = TestFiles.Write("operator.csv", TestFiles.Header.Replace("\"Conc. Units\"", "\"Operator\""),
-				TestFiles.Row("Blank", "Blank", 0.5));
-			Assert.Throws<BSTierException>(() => TestFiles.Tier(file).GetBrowserData());
+			Assert.Throws<BSTierException>(() => TestFiles.Tier(TestFiles.WithUnknownCaption()).GetBrowserData());
 		}
 
 		[Fact]

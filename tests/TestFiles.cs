@@ -45,6 +45,12 @@ namespace MiriTec.Data.Tests
 			};
 		}
 
+		/// <summary>A file whose header names a caption that SampleFile does not know.</summary>
+		public static string WithUnknownCaption()
+		{
+			return Write("operator.csv", Header.Replace("\"Conc. Units\"", "\"Operator\""), Row("Blank", "Blank", 0.5));
+		}
+
 		public static BSTier Tier(params string[] files)
 		{
 			BSTierInfo bsTierInfo = new BSTierInfo();
