@@ -96,8 +96,7 @@ namespace Infragistics.Win.UltraWinGrid
 			set
 			{
 				mTable = value as DataTable;
-				mSelecting = true;
-				mView.Rows.Clear();
+				SelectQuietly(mView.Rows.Clear);
 				mView.Columns.Clear();
 				ColumnsCollection columns = new ColumnsCollection();
 				if (mTable != null)
@@ -113,8 +112,7 @@ namespace Infragistics.Win.UltraWinGrid
 					foreach (DataRow row in mTable.Rows)
 						mView.Rows[mView.Rows.Add(row.ItemArray)].Tag = row;
 				}
-				mView.ClearSelection();
-				mSelecting = false;
+				SelectQuietly(mView.ClearSelection);
 				DisplayLayout.Bands[0].Columns = columns;
 				Rows.ColumnFilters = new ColumnFiltersCollection(this);
 				if (InitializeLayout != null)
@@ -131,17 +129,11 @@ namespace Infragistics.Win.UltraWinGrid
 		public void BeginInit() { }
 		public void EndInit() { }
 
-		internal void SetSelected(DataGridViewRow row, bool selected)
+		/// <summary>Changes the selection without raising AfterSelectChange, which is for the user's changes.</summary>
+		internal void SelectQuietly(Action change)
 		{
 			mSelecting = true;
-			row.Selected = selected;
-			mSelecting = false;
-		}
-
-		internal void ClearSelection()
-		{
-			mSelecting = true;
-			mView.ClearSelection();
+			change();
 			mSelecting = false;
 		}
 
@@ -368,7 +360,7 @@ namespace Infragistics.Win.UltraWinGrid
 		public bool Selected
 		{
 			get { return mViewRow.Selected; }
-			set { mGrid.SetSelected(mViewRow, value); }
+			set { mGrid.SelectQuietly(delegate { mViewRow.Selected = value; }); }
 		}
 
 		public bool IsFilteredOut
@@ -426,7 +418,7 @@ namespace Infragistics.Win.UltraWinGrid
 
 		public void Clear()
 		{
-			mGrid.ClearSelection();
+			mGrid.SelectQuietly(mGrid.View.ClearSelection);
 		}
 	}
 

@@ -31,6 +31,22 @@ namespace MiriTec.Data.Tests
 			return dlg.GridRef.Controls.OfType<DataGridView>().Single();
 		}
 
+		/// <summary>
+		/// Answers the modal windows that the test opens next: a timer hands the newest open form
+		/// to answer until answer returns true.
+		/// </summary>
+		static void AnswerModal(Func<Form, bool> answer)
+		{
+			Timer timer = new Timer { Interval = 300 };
+			timer.Tick += delegate
+			{
+				Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
+				if (form != null && answer(form))
+					timer.Stop();
+			};
+			timer.Start();
+		}
+
 		static ArrayList SampleIDs(BSTier bsTier)
 		{
 			return ((FileParams)bsTier.SetupParams).SampleIDs;
@@ -99,14 +115,12 @@ namespace MiriTec.Data.Tests
 			BSTier bsTier = TestFiles.Tier(TestFiles.WithUnknownCaption());
 			BrowserSelectDlg dlg = new BrowserSelectDlg(bsTier, bsTier.SetupParams);
 			Form shown = null;
-			Timer timer = new Timer { Interval = 300 };
-			timer.Tick += delegate
+			AnswerModal(form =>
 			{
-				timer.Stop();
-				shown = Application.OpenForms.Cast<Form>().Last();
-				shown.Close();
-			};
-			timer.Start();
+				shown = form;
+				form.Close();
+				return true;
+			});
 			dlg.Execute();
 			Assert.IsNotType<BrowserSelectDlg>(shown);
 			Assert.False(dlg.GetStatus());
@@ -143,27 +157,22 @@ namespace MiriTec.Data.Tests
 		{
 			string[] files = TestFiles.Two();
 			BSTier bsTier = TestFiles.Tier(files[0]);
-			Timer timer = new Timer { Interval = 300 };
-			timer.Tick += delegate
+			AnswerModal(form =>
 			{
-				Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
 				BrowserSelectDlg dlg = form as BrowserSelectDlg;
-				if (dlg != null)
-				{
-					timer.Stop();
-					View(dlg).Rows[1].Selected = true;
-					View(dlg).Rows[4].Selected = true;
-					Find<Button>(dlg, "btnGetAll").PerformClick();
-				}
-				else if (form != null)
+				if (dlg == null)
 				{
 					// The file dialog: both files named in the file name box, the second first.
 					form.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text =
 						string.Format("\"{0}\" \"{1}\"", files[1], files[0]);
 					form.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+					return false;
 				}
-			};
-			timer.Start();
+				View(dlg).Rows[1].Selected = true;
+				View(dlg).Rows[4].Selected = true;
+				Find<Button>(dlg, "btnGetAll").PerformClick();
+				return true;
+			});
 			Assert.True(bsTier.Setup());
 			Assert.Equal(new ArrayList(files), ((FileParams)bsTier.SetupParams).GetFileList);
 
@@ -176,13 +185,11 @@ namespace MiriTec.Data.Tests
 		public void CancelledFileDialogEndsTheSetup()
 		{
 			BSTier bsTier = TestFiles.Tier(TestFiles.Two()[0]);
-			Timer timer = new Timer { Interval = 300 };
-			timer.Tick += delegate
+			AnswerModal(form =>
 			{
-				timer.Stop();
-				Application.OpenForms.Cast<Form>().Last().Close();
-			};
-			timer.Start();
+				form.Close();
+				return true;
+			});
 			BSTierException ex = Assert.Throws<BSTierException>(() => bsTier.Setup());
 			Assert.Equal("Cancel was selected. No Files selected", ex.Message);
 		}
