@@ -192,13 +192,13 @@ namespace MiriTec.Data {
         private void btnSelectAll_Click(object sender, System.EventArgs e) {
             mSelectInitialize = true;
             for(int i = 0;i < ultraGrid1.Rows.Count;i++) {
-                ultraGrid1.Rows[i].Selected = true;
+                ultraGrid1.Rows[i].Selected = !ultraGrid1.Rows[i].IsFilteredOut;
             }
             mSelectInitialize = false;
             btnSelectAll.Enabled = false;
             btnDeselectAll.Enabled = true;
             btnGetAll.Text = "Get Selected";
-            UpdateNumSelected(ultraGrid1.Rows.Count);
+            UpdateNumSelected(ultraGrid1.Rows.FilteredInRowCount);
         }
 
         private void btnDeselectAll_Click(object sender, System.EventArgs e) {
@@ -311,8 +311,8 @@ namespace MiriTec.Data {
                 fDlg.SetStartLocation(point);
                 fDlg.FiltersClearedEvent += new Sherpa.SherpaBSTier.FilterDisplayDlg.FiltersClearedHandler(Event_FiltersCleared);
                 fDlg.FilterDlgClosedEvent += new Sherpa.SherpaBSTier.FilterDisplayDlg.FilterDlgClosedHandler(Event_FilterDlgClosing);
-                // Only one display dialog is tracked; opening another replaces the reference, and
-                // the closing handler unhooks the newest one.
+                // Only the newest display dialog is tracked; each one's closing handler unhooks
+                // the dialog that closed.
                 mFilterDisplayDlg = fDlg;
                 mFilterDisplayDlg.Show();
             }
@@ -340,11 +340,14 @@ namespace MiriTec.Data {
         }
 
         public void Event_FilterDlgClosing(object sender, EventArgs e){
-            // Handlers are removed here so the closed filter dialog keeps no reference to this
-            // form; mFilterDisplayDlg must still be set when this runs.
-            mFilterDisplayDlg.FiltersClearedEvent -= new Sherpa.SherpaBSTier.FilterDisplayDlg.FiltersClearedHandler(Event_FiltersCleared);
-            mFilterDisplayDlg.FilterDlgClosedEvent -= new Sherpa.SherpaBSTier.FilterDisplayDlg.FilterDlgClosedHandler(Event_FilterDlgClosing);
-            mFilterDisplayDlg = null;
+            // Handlers are removed from the dialog that closed so it keeps no reference to this
+            // form; the field is cleared only when that dialog is the one tracked.
+            Sherpa.SherpaBSTier.FilterDisplayDlg closedDlg = (Sherpa.SherpaBSTier.FilterDisplayDlg)sender;
+            closedDlg.FiltersClearedEvent -= new Sherpa.SherpaBSTier.FilterDisplayDlg.FiltersClearedHandler(Event_FiltersCleared);
+            closedDlg.FilterDlgClosedEvent -= new Sherpa.SherpaBSTier.FilterDisplayDlg.FilterDlgClosedHandler(Event_FilterDlgClosing);
+            if( mFilterDisplayDlg == closedDlg ) {
+                mFilterDisplayDlg = null;
+            }
         }
 
         #endregion

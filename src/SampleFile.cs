@@ -275,6 +275,16 @@ namespace MiriTec.Data
 				tmpStr = GetToken();
 				dataOrd++;
 			}
+			// A line that ends right after its sample fields has no repeats; its row is still
+			// stored.
+			if (dataOrd == mSmplTokenCnt)
+			{
+				if (isBrowser)
+				{
+					mSampleData.AddData((double)mFileParams.LineCnt);
+				}
+				mSampleData.NewRecordEnd();
+			}
 		}
 
 		public void GetBrowserData(DataSet dataSet, ISetupParams setupParam)

@@ -109,8 +109,9 @@ namespace Infragistics.Win.UltraWinGrid
 							? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 						columns.Add(new UltraGridColumn(col, viewCol));
 					}
+					// Adding the first row makes it current and selected, which is not the user's choice.
 					foreach (DataRow row in mTable.Rows)
-						mView.Rows[mView.Rows.Add(row.ItemArray)].Tag = row;
+						SelectQuietly(delegate { mView.Rows[mView.Rows.Add(row.ItemArray)].Tag = row; });
 				}
 				SelectQuietly(mView.ClearSelection);
 				DisplayLayout.Bands[0].Columns = columns;

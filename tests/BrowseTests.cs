@@ -60,6 +60,7 @@ namespace MiriTec.Data.Tests
 			Assert.Equal("6 Records", Find<Label>(dlg, "lblNumSelected").Text);
 			Assert.Equal(Utils.DateTimeFormatString, dlg.GridRef.DisplayLayout.Bands[0].Columns["TimeStamp"].Format);
 			Assert.True(Find<Button>(dlg, "btnGetAll").Enabled);
+			Assert.Equal("Get All", Find<Button>(dlg, "btnGetAll").Text);
 			dlg.Close();
 		}
 
@@ -141,12 +142,15 @@ namespace MiriTec.Data.Tests
 			dlg.GridRef.Rows.ColumnFilters["AverageConc"].FilterConditions.Add(FilterComparisionOperator.GreaterThan, 1.0);
 			Button showFilters = Find<Button>(dlg, "btnShowFilters");
 			showFilters.PerformClick();
-			FilterDisplayDlg filterDlg = (FilterDisplayDlg)dlg.OwnedForms.Single();
-			Assert.Equal("'1'", filterDlg.Controls.OfType<ListView>().Single().Items[0].SubItems[3].Text);
-			filterDlg.Controls.OfType<Button>().Single().PerformClick();
+			showFilters.PerformClick();
+			Form[] filterDlgs = dlg.OwnedForms;
+			Assert.Equal("'1'", filterDlgs[0].Controls.OfType<ListView>().Single().Items[0].SubItems[3].Text);
+			filterDlgs[0].Controls.OfType<Button>().Single().PerformClick();
 			Assert.Equal("6 Records", Find<Label>(dlg, "lblNumSelected").Text);
 			Assert.False(showFilters.Enabled);
-			filterDlg.Close();
+			// The newer display dialog closes first.
+			filterDlgs[1].Close();
+			filterDlgs[0].Close();
 			Find<Button>(dlg, "btnGetAll").PerformClick();
 			Assert.Equal(6, SampleIDs(bsTier).Count);
 		}

@@ -52,6 +52,18 @@ namespace MiriTec.Data.Tests
 		}
 
 		[Fact]
+		public void ASampleWithoutRepeatsIsKept()
+		{
+			string noRepeats = string.Join(",", TestFiles.Row("Spike", "Sample", 3).Split(',').Take(11));
+			BSTier bsTier = TestFiles.Tier(TestFiles.Write("spike.csv", TestFiles.Header, TestFiles.Row("Blank", "Blank", 0.5), noRepeats));
+			Assert.Equal(new object[] { 1, 2 }, Column(bsTier.GetBrowserData().Tables["Samples"], "LinePos"));
+			((FileParams)bsTier.SetupParams).SampleIDs.Add(2);
+			DataTable samples = bsTier.Acquire(AcquisitionType.Session).Tables["Samples"];
+			Assert.Equal(new object[] { "Spike" }, Column(samples, "SampleID"));
+			Assert.Empty(samples.Rows[0].GetChildRows("Repeats"));
+		}
+
+		[Fact]
 		public void DetailNeedsAHeldDataSet()
 		{
 			Assert.Throws<BSTierException>(() => TestFiles.Tier(TestFiles.Two()).Acquire(AcquisitionType.Detail));
