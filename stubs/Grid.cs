@@ -96,24 +96,28 @@ namespace Infragistics.Win.UltraWinGrid
 			set
 			{
 				mTable = value as DataTable;
-				SelectQuietly(mView.Rows.Clear);
-				mView.Columns.Clear();
 				ColumnsCollection columns = new ColumnsCollection();
-				if (mTable != null)
+				// Rebuilding the rows makes the first one current and selected, which is not the
+				// user's choice.
+				SelectQuietly(delegate
 				{
-					foreach (DataColumn col in mTable.Columns)
+					mView.Rows.Clear();
+					mView.Columns.Clear();
+					if (mTable != null)
 					{
-						DataGridViewColumn viewCol = mView.Columns[mView.Columns.Add(col.ColumnName, col.ColumnName)];
-						viewCol.ValueType = col.DataType;
-						viewCol.SortMode = DisplayLayout.Override.HeaderClickAction == HeaderClickAction.SortSingle
-							? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
-						columns.Add(new UltraGridColumn(col, viewCol));
+						foreach (DataColumn col in mTable.Columns)
+						{
+							DataGridViewColumn viewCol = mView.Columns[mView.Columns.Add(col.ColumnName, col.ColumnName)];
+							viewCol.ValueType = col.DataType;
+							viewCol.SortMode = DisplayLayout.Override.HeaderClickAction == HeaderClickAction.SortSingle
+								? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
+							columns.Add(new UltraGridColumn(col, viewCol));
+						}
+						foreach (DataRow row in mTable.Rows)
+							mView.Rows[mView.Rows.Add(row.ItemArray)].Tag = row;
 					}
-					// Adding the first row makes it current and selected, which is not the user's choice.
-					foreach (DataRow row in mTable.Rows)
-						SelectQuietly(delegate { mView.Rows[mView.Rows.Add(row.ItemArray)].Tag = row; });
-				}
-				SelectQuietly(mView.ClearSelection);
+					mView.ClearSelection();
+				});
 				DisplayLayout.Bands[0].Columns = columns;
 				Rows.ColumnFilters = new ColumnFiltersCollection(this);
 				if (InitializeLayout != null)

@@ -181,7 +181,7 @@ namespace MiriTec.Data.Tests
 			Assert.Equal(new ArrayList(files), ((FileParams)bsTier.SetupParams).GetFileList);
 
 			System.Data.DataTable samples = bsTier.Acquire(AcquisitionType.Session).Tables["Samples"];
-			Assert.Equal(new object[] { "Std 1", "River B" }, samples.Rows.Cast<System.Data.DataRow>().Select(r => r["SampleID"]).ToArray());
+			Assert.Equal(new object[] { "Std 1", "River B" }, TestFiles.Column(samples, "SampleID"));
 			Assert.Equal(3, samples.Rows[1].GetChildRows("Repeats").Length);
 		}
 

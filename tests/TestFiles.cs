@@ -1,3 +1,4 @@
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -49,6 +50,12 @@ namespace MiriTec.Data.Tests
 		public static string WithUnknownCaption()
 		{
 			return Write("operator.csv", Header.Replace("\"Conc. Units\"", "\"Operator\""), Row("Blank", "Blank", 0.5));
+		}
+
+		/// <summary>One column's values, row by row.</summary>
+		public static object[] Column(DataTable table, string column)
+		{
+			return table.Rows.Cast<DataRow>().Select(row => row[column]).ToArray();
 		}
 
 		public static BSTier Tier(params string[] files)
