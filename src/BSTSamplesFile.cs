@@ -73,14 +73,12 @@ namespace MiriTec.Data
 					retVal = true;
 					if (ofd.FileNames.Length > 0)
 					{
+						mFileParams.FileListClear();
+						foreach(string filename in ofd.FileNames)
 						{
-							mFileParams.FileListClear();
-							foreach(string filename in ofd.FileNames)
-							{
-								mFileParams.FileListAdd(filename);
-							}
-							mFileParams.FileListSort();
+							mFileParams.FileListAdd(filename);
 						}
+						mFileParams.FileListSort();
 					}
 				}
 				else

@@ -262,7 +262,6 @@ namespace MiriTec.Data {
                 // passed with each of them.
                 string orOp = colFilter.LogicalOperator.ToString();
                 foreach( Infragistics.Win.UltraWinGrid.FilterCondition item in cond ) {
-                    valid = false;
                     valid = TranslateOperator(item.ComparisionOperator, out compOp);
                     objVal = item.CompareValue;
                     // Conditions with a null compare value or an operator TranslateOperator
@@ -463,10 +462,10 @@ namespace MiriTec.Data {
             }
 
             // Get the Manual Select Key that matches the mManualSelectKey column in the grid
-            int mKeyIndex = -1;
+            int keyIndex = -1;
             for( int i = 0; i < ultraGrid1.DisplayLayout.Bands[0].Columns.Count; ++i ) {
                 if( mManualSelectKey == ultraGrid1.DisplayLayout.Bands[0].Columns[i].Key ) {
-                    mKeyIndex = i;
+                    keyIndex = i;
                     break;
                 }
             }
@@ -482,7 +481,7 @@ namespace MiriTec.Data {
                     // in Rows.
                     if( ultraGrid1.Rows[i].Selected || !getSelectedPressed) {
                         if( !ultraGrid1.Rows[i].IsFilteredOut ) {
-                            mBrowserParam.SampleIDs.Add(ultraGrid1.Rows[i].Cells[mKeyIndex].Value);
+                            mBrowserParam.SampleIDs.Add(ultraGrid1.Rows[i].Cells[keyIndex].Value);
                         }
                     }
                 }
@@ -503,10 +502,10 @@ namespace MiriTec.Data {
             }
 
             // Get the Manual Select Key that matches the mManualSelectKey column in the grid
-            int mKeyIndex = -1;
+            int keyIndex = -1;
             for( int i = 0; i < ultraGrid1.DisplayLayout.Bands[0].Columns.Count; ++i ) {
                 if( mManualSelectKey == ultraGrid1.DisplayLayout.Bands[0].Columns[i].Key ) {
-                    mKeyIndex = i;
+                    keyIndex = i;
                     break;
                 }
             }
@@ -516,7 +515,7 @@ namespace MiriTec.Data {
                 mBrowserParam.SampleIDs.Clear();
                 for( int i = 0; i < ultraGrid1.Rows.Count; i++) {
                     if( !ultraGrid1.Rows[i].IsFilteredOut ) {
-                        mBrowserParam.SampleIDs.Add(ultraGrid1.Rows[i].Cells[mKeyIndex].Value);
+                        mBrowserParam.SampleIDs.Add(ultraGrid1.Rows[i].Cells[keyIndex].Value);
                     }
                 }
             } catch {

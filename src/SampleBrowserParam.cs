@@ -7,10 +7,10 @@ namespace MiriTec.Data
 {
 	/// <summary>
 	/// SampleBrowserParam provides a way to configure the BSTier
-	/// upon a call to BSTier::GetBrowsData. This object is meant to be created by a 
+	/// upon a call to BSTier::GetBrowserData. This object is meant to be created by a 
 	/// calling object (i.e. a UI Object) and then sent to the BSTier to configure
 	/// what type of data is to be read and the parameters used in that request. The
-	/// cl extended from the abstract class BrowserParam. SampleBrowserParam is
+	/// class is extended from the abstract class BrowserParam. SampleBrowserParam is
 	/// Serializable.
 	/// </summary>
 	[Serializable]
